@@ -1,0 +1,9 @@
+using System.Collections.ObjectModel;
+
+namespace USBIPCommonLibrary
+{ 
+    public class UsbDeviceItems : ObservableCollection<UsbDeviceItem>
+    {
+
+    }
+}
