@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace USBIPClientDemoApp
+{
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+            DataContext = new MainViewModel();
+        }
+    }
+}
