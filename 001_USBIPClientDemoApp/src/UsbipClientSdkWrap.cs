@@ -78,6 +78,7 @@ namespace USBIPClientDemoApp
                 return list;
             }
 
+            Array.Resize(ref deviceInfoArray, (int)Math.Min(actualDeviceInfoSize, (uint)deviceInfoArray.Length));
             return UsbDeviceFactory.Creates(deviceInfoArray);
         }
 
@@ -111,6 +112,7 @@ namespace USBIPClientDemoApp
                 throw new InvalidOperationException($"SDK Error: {result}");
             }
 
+            Array.Resize(ref remoteDeviceInfoArray, (int)Math.Min(actualRemoteDeviceInfoSize, (uint)remoteDeviceInfoArray.Length));
             return UsbDeviceFactory.Creates(remoteDeviceInfoArray);
         }
 

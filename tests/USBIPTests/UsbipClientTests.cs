@@ -15,6 +15,7 @@ namespace USBIPTests
         public string[] RemoteBusIds = new string[0];
         public string[] ImportedBusIds = new string[0];
         public int ImportResult = 0;
+        public int DroppedAfterSizing = 0;
         public List<uint> SizesAsked = new List<uint>();
 
         private static UsbipDefines.UOIP_DEVICE_INFO Info(string busId)
@@ -25,8 +26,9 @@ namespace USBIPTests
         public int ListRemoteDevices(uint ipAddr, UsbipDefines.UOIP_REMOTE_DEVICE_INFO[] remoteDevicesInfo, uint remoteDevicesInfoSize, out uint actualRemoteDevicesInfoSize)
         {
             SizesAsked.Add(remoteDevicesInfoSize);
-            actualRemoteDevicesInfoSize = (uint)RemoteBusIds.Length;
-            for (int i = 0; i < remoteDevicesInfoSize && i < RemoteBusIds.Length; i++)
+            int count = RemoteBusIds.Length - (remoteDevicesInfoSize == 0 ? 0 : DroppedAfterSizing);
+            actualRemoteDevicesInfoSize = (uint)count;
+            for (int i = 0; i < remoteDevicesInfoSize && i < count; i++)
             {
                 remoteDevicesInfo[i].deviceInfo = Info(RemoteBusIds[i]);
             }
@@ -46,8 +48,9 @@ namespace USBIPTests
         public int ImportDevices(UsbipDefines.UOIP_IMPORT_DEVICE_INFO[] importDevicesInfo, uint importDevicesInfoSize, out uint actualImportDevicesInfoSize)
         {
             SizesAsked.Add(importDevicesInfoSize);
-            actualImportDevicesInfoSize = (uint)ImportedBusIds.Length;
-            for (int i = 0; i < importDevicesInfoSize && i < ImportedBusIds.Length; i++)
+            int count = ImportedBusIds.Length - (importDevicesInfoSize == 0 ? 0 : DroppedAfterSizing);
+            actualImportDevicesInfoSize = (uint)count;
+            for (int i = 0; i < importDevicesInfoSize && i < count; i++)
             {
                 importDevicesInfo[i].deviceInfo = Info(ImportedBusIds[i]);
                 importDevicesInfo[i].portId = i + 1;
@@ -83,6 +86,19 @@ namespace USBIPTests
             Assert.Equal(sdk.RemoteBusIds, client.ListRemoteDevices("10.0.0.1").Select(x => x.BusId));
             Assert.Equal(new[] { 1, 2 }, client.ImportDevices().Select(x => x.PortId));
             Assert.Equal(new uint[] { 0, 3, 0, 2 }, sdk.SizesAsked);
+        }
+
+        [Fact]
+        public void DevicesGoneBeforeTheFillCallAreNotListed()
+        {
+            FakeUsbIpClientSdk sdk = new FakeUsbIpClientSdk();
+            sdk.RemoteBusIds = new[] { "1-1", "1-2", "1-3" };
+            sdk.ImportedBusIds = new[] { "1-2", "1-3" };
+            sdk.DroppedAfterSizing = 1;
+            UsbipClient client = new UsbipClient(sdk);
+
+            Assert.Equal(new[] { "1-1", "1-2" }, client.ListRemoteDevices("10.0.0.1").Select(x => x.BusId));
+            Assert.Equal(new[] { "1-2" }, client.ImportDevices().Select(x => x.BusId));
         }
 
         [Fact]
