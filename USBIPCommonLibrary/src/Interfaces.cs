@@ -48,17 +48,17 @@ namespace USBIPCommonLibrary
     }
     public interface IUsbIpServer
     {
-        System.Collections.Generic.List<UsbDevice> GetConnectedList();
+        List<UsbDevice> GetConnectedList();
         int Share(string busId);
         int Unshare(string busId);
     }
 
     public interface IUsbipClient
     {
-        System.Collections.Generic.List<UsbDevice> ListRemoteDevices(string ipAddr);
+        List<UsbDevice> ListRemoteDevices(string ipAddr);
         int Attach(string ipAddr, string busId);
         int Detach(uint PortId);
-        System.Collections.Generic.List<UsbDevice> ImportDevices();
+        List<UsbDevice> ImportDevices();
     }
 
     public interface IUsbipServerSdk

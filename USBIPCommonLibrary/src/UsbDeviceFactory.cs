@@ -13,7 +13,7 @@ namespace USBIPCommonLibrary
             item.Name = info.deviceInfo.deviceDescription;
             item.VendorId = info.deviceInfo.vendorId;
             item.ProductId = info.deviceInfo.productId;
-            item.IsBinded = (info.isBinded == BINDED) ? true : false;
+            item.IsBinded = info.isBinded == BINDED;
             return item;
         }
         public static UsbDevice Create(UOIP_IMPORT_DEVICE_INFO info)

@@ -167,10 +167,7 @@ namespace USBIPCommonLibrary
         {
             if (obj != null && obj.GetType() == typeof(UsbDevice))
             {
-                if(usbDevice.Equals(obj))
-                    return true;
-                else
-                    return false;
+                return usbDevice.Equals(obj);
             }
             return base.Equals(obj);
         }
