@@ -31,7 +31,7 @@ namespace USBIPClientDemoApp
         public void LeftCommandAction(UsbDeviceItem item)
         {
             ClientUsbDeviceItem cItem = item as ClientUsbDeviceItem;
-            if (sdk.Attach(cItem.ServerIp, item.BusId) == 0)
+            if (sdk.Attach(cItem.ServerIp, item.BusId) == UsbipDefines.SDK_NO_ERROR)
             {
                 // Using is set before the port lookup, so it stays true even when only a sentinel
                 // port is found.
@@ -66,7 +66,7 @@ namespace USBIPClientDemoApp
         {
             if (item.PortId > 0)
             {
-                if (sdk.Detach((uint)item.PortId) == 0)
+                if (sdk.Detach((uint)item.PortId) == UsbipDefines.SDK_NO_ERROR)
                 {
                     item.Using = false;
                     return;

@@ -60,7 +60,7 @@ namespace USBIPClientDemoApp
             List<UsbDevice> list = new List<UsbDevice>();
             // The first call passes a null buffer with size 0 only to learn the required element
             // count.
-            if (sdk.ImportDevices(deviceInfoArray, 0, out actualDeviceInfoSize) != 0)
+            if (sdk.ImportDevices(deviceInfoArray, 0, out actualDeviceInfoSize) != UsbipDefines.SDK_NO_ERROR)
             {
                 return list;
             }
@@ -73,7 +73,7 @@ namespace USBIPClientDemoApp
             // The buffer is sized from the first call. If devices change between the two calls,
             // the second call's result decides.
             deviceInfoArray = new UsbipDefines.UOIP_IMPORT_DEVICE_INFO[actualDeviceInfoSize];
-            if (sdk.ImportDevices(deviceInfoArray, (uint)deviceInfoArray.Length, out actualDeviceInfoSize) != 0)
+            if (sdk.ImportDevices(deviceInfoArray, (uint)deviceInfoArray.Length, out actualDeviceInfoSize) != UsbipDefines.SDK_NO_ERROR)
             {
                 return list;
             }
@@ -95,7 +95,7 @@ namespace USBIPClientDemoApp
 
             UsbipDefines.UOIP_REMOTE_DEVICE_INFO[] remoteDeviceInfoArray = null;
             int result = sdk.ListRemoteDevices(NetworkHelper.ToIntHostOrder(ipAddress), remoteDeviceInfoArray, 0, out uint actualRemoteDeviceInfoSize);
-            if (result != 0)
+            if (result != UsbipDefines.SDK_NO_ERROR)
             {
                 throw new InvalidOperationException($"SDK Error: {result}");
             }
@@ -107,7 +107,7 @@ namespace USBIPClientDemoApp
 
             remoteDeviceInfoArray = new UsbipDefines.UOIP_REMOTE_DEVICE_INFO[actualRemoteDeviceInfoSize];
             result = sdk.ListRemoteDevices(NetworkHelper.ToIntHostOrder(ipAddress), remoteDeviceInfoArray, (uint)remoteDeviceInfoArray.Length, out actualRemoteDeviceInfoSize);
-            if (result != 0)
+            if (result != UsbipDefines.SDK_NO_ERROR)
             {
                 throw new InvalidOperationException($"SDK Error: {result}");
             }
@@ -128,7 +128,7 @@ namespace USBIPClientDemoApp
             }
 
             int result = Attach(ipAddress, device.BusId);
-            if (result == 0)
+            if (result == UsbipDefines.SDK_NO_ERROR)
             {
                 device.PortId = FindPortId(ImportDevices(), device.BusId);
             }
